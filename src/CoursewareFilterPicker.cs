@@ -78,6 +78,22 @@ namespace DalviTra
             }
         }
 
+        /// <summary>
+        /// 所选的学科、年级和学期
+        /// </summary>
+        public string ShowText
+        {
+            get { return GetName(Subjects, tags.subjectIndex) + " " + GetName(Grades, tags.gradeIndex) + GetName(Volumes, tags.volumeIndex); }
+        }
+
+        /// <summary>
+        /// 所选的教材版本
+        /// </summary>
+        public string ShowEdition
+        {
+            get { return GetName(Editions, tags.editionIndex); }
+        }
+
         #region 学段
         private SchoolSectionItem periodSelected;
 
@@ -87,6 +103,7 @@ namespace DalviTra
             set
             {
                 Set(ref periodSelected, value);
+                tags.periodIndex = Periods.IndexOf(value);
                 // Changing the period replaces Grades and selects the first grade. That setter
                 // already fetches editions, so a period change triggers two edition requests.
                 Grades = new ObservableCollection<TagItem>(periodSelected.grade_list.ToList());
@@ -151,8 +168,7 @@ namespace DalviTra
                             EditionSelected = null;
                         }
                         // Raised only after the edition request answers, whether or not editions
-                        // came back. If GetTeachingMaterialList never calls back, the event is not
-                        // raised.
+                        // came back or the server could be reached.
                         ParameterChanged?.Invoke("SubjectsIndexChange");
                     });
                 }
@@ -317,6 +333,8 @@ namespace DalviTra
             Grades = new ObservableCollection<TagItem>(secition.grade_list.ToList());
             //学期
             Volumes = new ObservableCollection<TagItem>(data.volume_list.ToList());
+            // PeriodSelected selects Grades[0], which writes tags.gradeIndex, so the given index is read first.
+            int gradeIndex = data.gradeIndex;
             //赋值
             tags = data; //后台获取到的原始数据(TagsInfo_withData)...数据统一源于此...
             //当前选择(根据后台返回的索引选择)
@@ -329,7 +347,7 @@ namespace DalviTra
             SubjectsSelected =
                 data.subjectIndex > Subjects.Count - 1 ? Subjects[0] : data.subjectIndex >= 0 ? Subjects[data.subjectIndex] : Subjects[0];
             GradesSelected =
-                data.gradeIndex > Grades.Count - 1 ? Grades[0] : data.gradeIndex >= 0 ? Grades[data.gradeIndex] : Grades[0];
+                gradeIndex > Grades.Count - 1 ? Grades[0] : gradeIndex >= 0 ? Grades[gradeIndex] : Grades[0];
             VolumesSelected =
                 data.volumeIndex > Volumes.Count - 1 ? Volumes[0] : data.volumeIndex >= 0 ? Volumes[data.volumeIndex] : Volumes[0];
         }
@@ -374,8 +392,7 @@ namespace DalviTra
             string geturl = HttpParam.GetCoursewareLibEditionsList(subject_id, period_id, grade_id, volume_id);
             HttpHelper.Get(geturl, false, false, (data, response) =>
             {
-                // When the transport code is not 0, neither success nor fail is called, so the
-                // caller's completion callback never runs.
+                // A transport failure (code not 0) is reported through fail.
                 if (response.code == 0)
                 {
                     ResponseModel resp = JSON.ToObject<ResponseModel>(data);
@@ -406,6 +423,10 @@ namespace DalviTra
 
                         success?.Invoke(materials);
                     }
+                }
+                else
+                {
+                    fail?.Invoke(response.msg);
                 }
             });
         }
@@ -462,6 +483,7 @@ namespace DalviTra
                     complete?.Invoke(true, "返回教材版本成功");
                 }, (err) =>
                 {
+                    complete?.Invoke(false, err);
                 });
             }
             catch (Exception)

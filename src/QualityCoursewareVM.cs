@@ -277,6 +277,7 @@ namespace DalviTra
                         }
                     }
                     Model = info;
+                    Send(QualityCoursewareEvents.ListScrollTOP);
 
                     if (Model?.courseware_list != null)
                     {
@@ -412,8 +413,9 @@ namespace DalviTra
                                     int Index = UserInfo.User.term == 1 ? 0 : 1;
                                     data.volumeIndex = Index;
                                     string subjectName = "";
-                                    // Maps the user's subject id to a name to look up in
-                                    // subject_list. Other ids leave subjectName unset.
+                                    // Maps the user's subject id to a name to look up among the
+                                    // subjects the picker offers (the user's own, in subject_list
+                                    // order). Other ids leave subjectName unset.
                                     switch (user.subject_id)
                                     {
                                         case 1:
@@ -426,7 +428,7 @@ namespace DalviTra
                                             subjectName = "语文";
                                             break;
                                     }
-                                    int subjectIndex = data.subject_list.ToList().FindIndex(t => t.name == subjectName);
+                                    int subjectIndex = data.subject_list.Where(t => t.id == user.subject_id || (user.vice_subject_list?.Contains(t.id) ?? false)).ToList().FindIndex(t => t.name == subjectName);
                                     // A subject not found in the list falls back to the first one.
                                     subjectIndex = subjectIndex < 0 ? 0 : subjectIndex;
                                     data.subjectIndex = subjectIndex;

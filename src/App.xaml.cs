@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace DalviTra
+{
+    public partial class App : Application
+    {
+    }
+}
