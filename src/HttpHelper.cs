@@ -7,7 +7,8 @@ namespace DalviTra
 {
     /// <summary>
     /// 网络请求: asynchronous; the callbacks run on the SynchronizationContext that was current at
-    /// the call (the UI thread in the program).
+    /// the call (the UI thread in the program), which is told when a request starts and when its
+    /// callback has run.
     /// </summary>
     public static class HttpHelper
     {
@@ -70,6 +71,7 @@ namespace DalviTra
         private static async void Send(HttpMethod method, string url, Action<string, ResponseModel> callback)
         {
             SynchronizationContext context = SynchronizationContext.Current;
+            context?.OperationStarted();
             string body = null;
             ResponseModel transport;
             try
@@ -88,7 +90,17 @@ namespace DalviTra
             }
             if (context != null)
             {
-                context.Post(state => callback(body, transport), null);
+                context.Post(state =>
+                {
+                    try
+                    {
+                        callback(body, transport);
+                    }
+                    finally
+                    {
+                        context.OperationCompleted();
+                    }
+                }, null);
             }
             else
             {
