@@ -5,8 +5,8 @@ namespace DalviTra
     /// </summary>
     public class Catalog
     {
-        public int catalog_id;
-        public string name;
+        public int catalog_id { get; set; }
+        public string name { get; set; }
     }
 
     /// <summary>

@@ -1,12 +1,12 @@
 namespace DalviTra
 {
     /// <summary>
-    /// 标签(id和名称)
+    /// 标签(id和名称); the lists bind to these, so they are properties.
     /// </summary>
     public class TagItem
     {
-        public int id;
-        public string name;
+        public int id { get; set; }
+        public string name { get; set; }
     }
 
     /// <summary>
@@ -14,7 +14,7 @@ namespace DalviTra
     /// </summary>
     public class SchoolSectionItem : TagItem
     {
-        public TagItem[] grade_list;
+        public TagItem[] grade_list { get; set; }
     }
 
     /// <summary>
@@ -22,7 +22,7 @@ namespace DalviTra
     /// </summary>
     public class TeachingMaterial : TagItem
     {
-        public int book_type;
+        public int book_type { get; set; }
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -13,7 +14,9 @@ namespace DalviTra.Tests
     /// </summary>
     public class JobTests : IClassFixture<ServerFixture>
     {
-        private readonly HomeTabCoursewareLibrary tab = new HomeTabCoursewareLibrary();
+        // Composed as the main window composes it.
+        private readonly IHomeTabItem tab = new CompositionContainer(new TypeCatalog(typeof(HomeTabCoursewareLibrary)))
+            .GetExportedValue<IHomeTabItem>("IHomeTabItem");
         private readonly List<string> tips = new List<string>();
 
         private static QualityCoursewareVM List => QualityCoursewareVM.Instance;
@@ -35,7 +38,7 @@ namespace DalviTra.Tests
             List.Model = null;
             UiThread.Run(() =>
             {
-                tab.HomeDataClear();
+                ((IHomeTabItemNeedClear)tab).HomeDataClear();
                 tab.RefreshShow();
             });
         }
@@ -70,7 +73,7 @@ namespace DalviTra.Tests
 
             UiThread.Run(() =>
             {
-                tab.HomeDataClear();
+                ((IHomeTabItemNeedClear)tab).HomeDataClear();
                 tab.RefreshShow();
             });
             Assert.True(List.IfShow);
