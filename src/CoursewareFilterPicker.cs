@@ -310,8 +310,8 @@ namespace DalviTra
             //学段
             Periods = new ObservableCollection<SchoolSectionItem>(data.school_section_list.ToList());
             //学科
-            var havesubjects = UserInfo.User.vice_subject_list;
-            // The user's main subject is inserted at index 0 of vice_subject_list itself. The
+            var havesubjects = UserInfo.User.vice_subject_list?.ToList();
+            // The user's main subject is inserted at index 0 of a copy of vice_subject_list. The
             // filter keeps the order of data.subject_list, not the user's order.
             if (havesubjects != null)
             {
@@ -329,7 +329,7 @@ namespace DalviTra
             }
 
             //年级
-            SchoolSectionItem secition = data.school_section_list[data.periodIndex];
+            SchoolSectionItem secition = data.school_section_list[IsLegal(data.school_section_list, data.periodIndex) ? data.periodIndex : 0];
             Grades = new ObservableCollection<TagItem>(secition.grade_list.ToList());
             //学期
             Volumes = new ObservableCollection<TagItem>(data.volume_list.ToList());

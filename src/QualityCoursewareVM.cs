@@ -102,6 +102,8 @@ namespace DalviTra
         private QualityCourseLessonInStepModel model = new QualityCourseLessonInStepModel();
         private CoursewareFilterPicker filterPicker;
         private string currentDetailNameText;
+        private (int, int, int, int) loadingFilter;
+        private Action pendingLoad;
         #endregion
 
         #region 属性
@@ -240,13 +242,14 @@ namespace DalviTra
         /// </summary>
         public void LoadMenuData(int edition_id, int gradeId, int subject_id, int volume)
         {
-            // Drops calls while a load is running. The dropped filter values are not loaded later,
-            // although the picker handlers have already saved them.
+            // While a load is running, another filter is kept and loaded when that load ends. The
+            // filter being loaded is not requested twice.
             if(IsShowLodingGroupPic)
             {
+                pendingLoad = loadingFilter == (edition_id, gradeId, subject_id, volume) ? null : (Action)(() => LoadMenuData(edition_id, gradeId, subject_id, volume));
                 return;
             }
-            // Needs FilterPicker to be non-null.
+            loadingFilter = (edition_id, gradeId, subject_id, volume);
             SetShowSelectText();
             IsShowLodingGroupPic = true;
             if (Model != null)
@@ -286,11 +289,13 @@ namespace DalviTra
                             LodeResultText = "暂无数据";
                         }
                     }
+                    System.Threading.Interlocked.Exchange(ref pendingLoad, null)?.Invoke();
                 },
                 (mgs, res) =>
                 {
                     IsShowLodingGroupPic = false;
                     LodeResultText = "暂无数据";
+                    System.Threading.Interlocked.Exchange(ref pendingLoad, null)?.Invoke();
                 }
             , false, true);
             // Sent on every call that passes the guard, whatever the request's outcome.
@@ -300,14 +305,14 @@ namespace DalviTra
         private void SetShowSelectText()
         {
             // 学段和学科
-            if (FilterPicker.PeriodSelected == null || FilterPicker.SubjectsSelected == null || FilterPicker.GradesSelected == null || FilterPicker.EditionSelected == null)
+            if (FilterPicker?.PeriodSelected == null || FilterPicker.SubjectsSelected == null || FilterPicker.GradesSelected == null)
             {
                 EditionVolum = "暂无版本 |  暂无数据";
                 return;
             }
             PeriodAndSubject = FilterPicker.PeriodSelected.name + FilterPicker.SubjectsSelected.name;
             // 版本,年级和册
-            if (FilterPicker.Editions?.Count > 0)
+            if (FilterPicker.EditionSelected != null)
             {
                 EditionVolum = FilterPicker.EditionSelected.name + " | " + FilterPicker.GradesSelected.name + FilterPicker.VolumesSelected.name;
             }
@@ -352,7 +357,7 @@ namespace DalviTra
                 FilterPicker.ParameterChanged += (name) =>
                 {
                     // Saves the choice before loading, so it is kept even when LoadMenuData
-                    // ignores the call.
+                    // defers the call.
                     ConfigParam.Set<TagsInfo>("FilterCourseLibPicker", FilterPicker.tags);
                     if (FilterPicker.EditionSelected != null)
                     {
@@ -384,8 +389,8 @@ namespace DalviTra
         public override sealed void LoadData()
         {
             base.LoadData();
-            // With the picker already built, the catalog is queried right away.
-            if (FilterPicker != null && FilterPicker.Editions != null)//属性选择器已经加载则直接查询
+            // With the picker already built and an edition chosen, the catalog is queried right away.
+            if (FilterPicker != null && FilterPicker.Editions != null && FilterPicker.EditionSelected != null)//属性选择器已经加载则直接查询
             {
                 LoadMenuData(FilterPicker.EditionSelected.id, FilterPicker.GradesSelected.id, FilterPicker.SubjectsSelected.id, FilterPicker.VolumesSelected.id);
             }
@@ -446,9 +451,12 @@ namespace DalviTra
                                 {
                                     SetShowSelectText();
                                     // Unlike the handler in LoadFilterPicker, this one also
-                                    // empties both catalog lists when no edition is selected.
-                                    Model.catalog_list = new System.Collections.ObjectModel.ObservableCollection<Catalog>();
-                                    Model.catalog_courseware_list = new System.Collections.ObjectModel.ObservableCollection<CoursewareDetailNode>();
+                                    // empties both catalog lists of a loaded model when no edition is selected.
+                                    if (Model != null)
+                                    {
+                                        Model.catalog_list = new System.Collections.ObjectModel.ObservableCollection<Catalog>();
+                                        Model.catalog_courseware_list = new System.Collections.ObjectModel.ObservableCollection<CoursewareDetailNode>();
+                                    }
                                 }
                             };
                         }, (fail) =>
@@ -473,7 +481,7 @@ namespace DalviTra
             
             // Reloads when the model is missing or its lists are empty. A model holding data is
             // reused, so showing the view again sends no request.
-            if (Model?.courseware_list == null || (Model?.courseware_list.Count == 0 && Model.catalog_courseware_list == null) || (Model?.catalog_courseware_list.Count == 0 && Model.catalog_list == null) || Model?.catalog_list.Count == 0)
+            if (Model?.courseware_list == null || (Model?.courseware_list.Count == 0 && Model.catalog_courseware_list == null) || (Model?.catalog_courseware_list?.Count == 0 && Model.catalog_list == null) || Model?.catalog_list?.Count == 0)
             {
                 LoadData();
                 // The detail title is cleared only together with a reload.

@@ -57,6 +57,19 @@ namespace DalviTra.Tests
             Assert.True(List.IfShow);
             Assert.NotEmpty(List.Model.catalog_list);
 
+            // Shown again with no edition chosen and no catalogs: the saved filter is restored and loads.
+            UiThread.Run(() =>
+            {
+                List.FilterPicker.EditionSelected = null;
+                List.Model.catalog_list.Clear();
+                tab.RefreshShow();
+            });
+            Assert.NotEmpty(List.Model.catalog_list);
+            // A list that came without its catalog tree is shown again as it is.
+            List.Model.catalog_list = null;
+            UiThread.Run(tab.RefreshShow);
+            Assert.Null(List.Model.catalog_list);
+
             UiThread.Run(() =>
             {
                 Detail.RefreshData(1001);
@@ -113,6 +126,15 @@ namespace DalviTra.Tests
             TagsInfo saved = ConfigParam.Get<TagsInfo>("FilterCourseLibPicker");
             Assert.Equal(picker.Subjects.IndexOf(picker.SubjectsSelected), saved.subjectIndex);
             Assert.Equal("通用版本", saved.edition_list.Single().name);
+
+            // Two editions chosen while the first one's list loads: the list follows the last choice.
+            UiThread.Run(() => picker.SubjectsSelected = picker.Subjects.First(s => s.name == "英语"));
+            UiThread.Run(() =>
+            {
+                picker.EditionSelected = picker.Editions[1];
+                picker.EditionSelected = picker.Editions[0];
+            });
+            Assert.Equal(new[] { "Unit 1 Hello", "Unit 2 Colours", "Unit 3 Animals" }, CatalogNames());
         }
 
         [Fact]
@@ -131,6 +153,13 @@ namespace DalviTra.Tests
             Assert.Equal(new[] { "初中", "八年级", "英语", "上册" },
                 new[] { restored.PeriodSelected.name, restored.GradesSelected.name, restored.SubjectsSelected.name, restored.VolumesSelected.name });
             Assert.Equal(new[] { "Unit 1 Numbers" }, CatalogNames());
+
+            // A saved period outside the list falls back to the first one.
+            TagsInfo saved = ConfigParam.Get<TagsInfo>("FilterCourseLibPicker");
+            saved.periodIndex = -1;
+            ConfigParam.Set("FilterCourseLibPicker", saved);
+            UiThread.Run(() => MessengerHelper.Send(WindowMessageType.LoadQualityCoursewareInfo));
+            Assert.Equal("小学", List.FilterPicker.PeriodSelected.name);
         }
 
         [Fact]
@@ -223,6 +252,29 @@ namespace DalviTra.Tests
             UiThread.Run(() => picker.GradesSelected = new TagItem { id = 99, name = "未知年级" });
             Assert.Null(picker.Editions);
             Assert.Equal("此分类无教材版本,请尝试其他分类", tips.Last());
+
+            ConfigParam.Set<TagsInfo>("FilterCourseLibPicker", null);
+            CoursewareFilterPicker.Instance._isNeedFirstRequest = true;
+            try
+            {
+                // The list reloads and the server goes away once the tags are in: no editions, no list.
+                UiThread.Run(() =>
+                {
+                    MessengerHelper.Send(WindowMessageType.LoadQualityCoursewareInfo);
+                    ConfigParam.Set("ServerUrl", ServerFixture.UnusedUrl());
+                });
+                Assert.Null(List.Model);
+                Assert.Null(List.FilterPicker.Editions);
+
+                // The tab opens while the server is gone: no picker, the labels say so.
+                ShowFresh();
+                Assert.Null(List.FilterPicker);
+                Assert.Equal("暂无版本 |  暂无数据", List.EditionVolum);
+            }
+            finally
+            {
+                ConfigParam.Set("ServerUrl", serverUrl);
+            }
         }
     }
 }
