@@ -51,7 +51,7 @@ namespace DalviTra
         /// <summary>
         /// 控制初始化才执行获取从接口数据,可多次获取
         /// </summary>
-        public bool _isNeedFirstRequest
+        public bool IsNeedFirstRequest
         {
             get => _isNeed;
             set => _isNeed = value;
@@ -329,8 +329,8 @@ namespace DalviTra
             }
 
             //年级
-            SchoolSectionItem secition = data.school_section_list[IsLegal(data.school_section_list, data.periodIndex) ? data.periodIndex : 0];
-            Grades = new ObservableCollection<TagItem>(secition.grade_list.ToList());
+            SchoolSectionItem section = data.school_section_list[IsLegal(data.school_section_list, data.periodIndex) ? data.periodIndex : 0];
+            Grades = new ObservableCollection<TagItem>(section.grade_list.ToList());
             //学期
             Volumes = new ObservableCollection<TagItem>(data.volume_list.ToList());
             // PeriodSelected selects Grades[0], which writes tags.gradeIndex, so the given index is read first.

@@ -291,7 +291,7 @@ namespace DalviTra
                     }
                     System.Threading.Interlocked.Exchange(ref pendingLoad, null)?.Invoke();
                 },
-                (mgs, res) =>
+                (msg, res) =>
                 {
                     IsShowLodingGroupPic = false;
                     LodeResultText = "暂无数据";
@@ -400,13 +400,13 @@ namespace DalviTra
                 {
                     // While this flag is set, tags come from the server even if a saved picker was
                     // restored, and the new picker replaces it.
-                    if (CoursewareFilterPicker.Instance._isNeedFirstRequest)//第一次进入需要请求服务器
+                    if (CoursewareFilterPicker.Instance.IsNeedFirstRequest)//第一次进入需要请求服务器
                     {
                         GetTags((data) =>
                         {
                             // Cleared only on success, so a failed request is tried again on the
                             // next LoadData.
-                            CoursewareFilterPicker.Instance._isNeedFirstRequest = false;
+                            CoursewareFilterPicker.Instance.IsNeedFirstRequest = false;
                             // Only tags with subjectIndex -1 get defaults from the logged-in
                             // user's profile.
                             if (UserInfo.IfLogin && data.subjectIndex == -1)

@@ -69,8 +69,8 @@ namespace DalviTra
                     // top give 450, so the list scrolls to 430, leaving 20 px above the header.
                     double currentPos = scrollViewer.VerticalOffset;
                     Point currentLocationPoint = new Point(0, currentPos);
-                    Point tCountryPointFromScrollViewer = foundAsText.TransformToVisual(scrollViewer).Transform(currentLocationPoint);
-                    scrollViewer.ScrollToVerticalOffset(tCountryPointFromScrollViewer.Y - 20);
+                    Point headerPointFromScrollViewer = foundAsText.TransformToVisual(scrollViewer).Transform(currentLocationPoint);
+                    scrollViewer.ScrollToVerticalOffset(headerPointFromScrollViewer.Y - 20);
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace DalviTra.Tests
         private void ShowFresh()
         {
             ConfigParam.Set<TagsInfo>("FilterCourseLibPicker", null);
-            CoursewareFilterPicker.Instance._isNeedFirstRequest = true;
+            CoursewareFilterPicker.Instance.IsNeedFirstRequest = true;
             List.FilterPicker = null;
             List.Model = null;
             UiThread.Run(() =>
@@ -254,7 +254,7 @@ namespace DalviTra.Tests
             Assert.Equal("此分类无教材版本,请尝试其他分类", tips.Last());
 
             ConfigParam.Set<TagsInfo>("FilterCourseLibPicker", null);
-            CoursewareFilterPicker.Instance._isNeedFirstRequest = true;
+            CoursewareFilterPicker.Instance.IsNeedFirstRequest = true;
             try
             {
                 // The list reloads and the server goes away once the tags are in: no editions, no list.
