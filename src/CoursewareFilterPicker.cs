@@ -316,8 +316,7 @@ namespace DalviTra
             if (havesubjects != null)
             {
                 havesubjects.Insert(0, UserInfo.User.subject_id);
-                List<TagItem> subsAll = data.subject_list.ToList();
-                List<TagItem> subsRes = subsAll.Where(sub => havesubjects.Contains(sub.id)).ToList();
+                List<TagItem> subsRes = data.subject_list.Where(sub => havesubjects.Contains(sub.id)).ToList();
                 Subjects = new ObservableCollection<TagItem>(subsRes);
             }
             else

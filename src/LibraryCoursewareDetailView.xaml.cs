@@ -21,7 +21,7 @@ namespace DalviTra
             // The preview control is a single shared instance. A WPF element can have only one
             // visual parent, so it is added here on show and removed on hide, which frees it for
             // the next host.
-            if (((bool)e.NewValue))
+            if ((bool)e.NewValue)
             {
                 ContentGrid.Children.Add(QualityCourseDetailWebPreview.Instance);
                 // DalyBack stays over the content for 100 ms after showing, then collapses.

@@ -246,7 +246,7 @@ namespace DalviTra
             // filter being loaded is not requested twice.
             if(IsShowLodingGroupPic)
             {
-                pendingLoad = loadingFilter == (edition_id, gradeId, subject_id, volume) ? null : (Action)(() => LoadMenuData(edition_id, gradeId, subject_id, volume));
+                pendingLoad = loadingFilter == (edition_id, gradeId, subject_id, volume) ? null : () => LoadMenuData(edition_id, gradeId, subject_id, volume);
                 return;
             }
             loadingFilter = (edition_id, gradeId, subject_id, volume);
@@ -349,7 +349,7 @@ namespace DalviTra
         {
             // Restores the picker state that the ParameterChanged handlers save under the same
             // key.
-            TagsInfo t = (TagsInfo)ConfigParam.Get<TagsInfo>("FilterCourseLibPicker");
+            TagsInfo t = ConfigParam.Get<TagsInfo>("FilterCourseLibPicker");
             if (t != null)
             {
                 System.Console.WriteLine("加载选择器成功");
@@ -415,8 +415,7 @@ namespace DalviTra
                                 if (user != null)
                                 {
                                     // Term 1 selects volume index 0. Any other term selects 1.
-                                    int Index = UserInfo.User.term == 1 ? 0 : 1;
-                                    data.volumeIndex = Index;
+                                    data.volumeIndex = user.term == 1 ? 0 : 1;
                                     string subjectName = "";
                                     // Maps the user's subject id to a name to look up among the
                                     // subjects the picker offers (the user's own, in subject_list

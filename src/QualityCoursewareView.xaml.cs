@@ -88,7 +88,7 @@ namespace DalviTra
             // already in the visual tree are searched.
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(obj); i++)
             {
-                DependencyObject v = (DependencyObject)VisualTreeHelper.GetChild(obj, i);
+                DependencyObject v = VisualTreeHelper.GetChild(obj, i);
                 if (v != null && v is T)
                 {
                     if (v.GetValue(property)?.ToString() == childId)
